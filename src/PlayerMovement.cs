@@ -235,6 +235,7 @@ public class PlayerMovement : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Space))
         {
             jumpBuffered = true;
+            jumpBufferTime = 0.2f; // Each press starts a full window
         }
         // A press is kept for up to 0.2 s, so a jump pressed just before landing or touching a
         // wall still fires.
@@ -319,7 +320,7 @@ public class PlayerMovement : MonoBehaviour
                     }
                     
                     // Wall Jump
-                    rb.linearVelocity = new Vector2(wallDirection * wallJumpForce, jumpForce);
+                    rb.linearVelocity = new Vector2(-wallDirection * wallJumpForce, jumpForce);
                     // Pushes the player away from the wall: wallDirection is +1 for a wall on the
                     // right, so the horizontal speed is negative.
                     jumpBuffered = false;
