@@ -89,12 +89,14 @@ public static class Program
     {
         var level = BuildLevel();
         var player = level["Player"];
+        var body = player.GetComponent<Rigidbody2D>();
+        var slider = level["DashSlider"].GetComponent<Slider>();
         var material = level["ShockWave"].GetComponent<SpriteRenderer>().material;
         int frame = 0;
         for (string line; (line = Console.ReadLine()) != null;)
         {
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
-            int times = 1;
+            int times;
             if (words.Count > 0 && int.TryParse(words[0], out times)) words.RemoveAt(0);
             else times = 1;
             foreach (var word in words.Where(w => w[0] == '+' || w[0] == '-'))
@@ -105,10 +107,10 @@ public static class Program
             for (int i = 0; i < times; i++)
             {
                 Host.Frame(FrameSeconds, held);
-                var velocity = player.GetComponent<Rigidbody2D>().linearVelocity;
+                var velocity = body.linearVelocity;
                 Console.WriteLine($"{++frame}: velocity ({velocity.x:0.###}, {velocity.y:0.###})"
                     + $" scale.x {player.transform.localScale.x} timeScale {Time.timeScale} fixedDeltaTime {Time.fixedDeltaTime}"
-                    + $" slider {level["DashSlider"].GetComponent<Slider>().value:0.###} hasKatana {PickupKatana.hasKatana}"
+                    + $" slider {slider.value:0.###} hasKatana {PickupKatana.hasKatana}"
                     + $" layers {string.Join("/", backgrounds.Select(b => level[b].GetComponent<SpriteRenderer>().sortingLayerName))}"
                     + $" wave {material.GetFloat(Shader.PropertyToID("_WaveDistanceFromCenter")):0.###}"
                     + $" radius {material.GetFloat(Shader.PropertyToID("_RadiusHigher")):0.###}");
