@@ -323,6 +323,7 @@ public class PlayerMovement : MonoBehaviour
                     rb.linearVelocity = new Vector2(-wallDirection * wallJumpForce, jumpForce);
                     // Pushes the player away from the wall: wallDirection is +1 for a wall on the
                     // right, so the horizontal speed is negative.
+                    currentSpeed = rb.linearVelocity.x; // Keeps the push on the next frames
                     jumpBuffered = false;
                     isTouchingWall = false;
                     wallCoyoteTimeCounter = 0; // Reset wall coyote time after jumping
@@ -339,6 +340,7 @@ public class PlayerMovement : MonoBehaviour
                 // Clearing isGrounded here means the jump is not repeated before a collision exit
                 // is reported.
                 isGrounded = false; // Player has jumped, so they are no longer grounded
+                coyoteTimeCounter = 0; // Reset coyote time after jumping
             }
             else if (!isGrounded && enableDoubleJump && !hasDoubleJumped)
             {

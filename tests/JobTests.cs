@@ -54,6 +54,15 @@ public class JobTests
     [Fact]
     public void JumpsHoldAndOneDoubleJump()
     {
+        // Two more presses in the coyote window after a ground jump: the double jump, then nothing
+        Touch("Ground");
+        Play(1, "Space");
+        Play(1);
+        Play(1, "Space");
+        Play(1);
+        Play(1, "Space");
+        Assert.Equal(movement.jumpForce * movement.jumpHoldMultiplier, body.linearVelocity.y, 5);
+
         // Twenty presses on the ground, landing between them, give twenty jumps
         for (int i = 0; i < 20; i++)
         {
@@ -83,6 +92,8 @@ public class JobTests
         Play(1, "D", "Space");
         Assert.Equal(new Vector2(-movement.wallJumpForce, movement.jumpForce), body.linearVelocity);
         Touch("WallRight", false);
+        Play(1, "D");
+        Assert.Equal(-movement.wallJumpForce + movement.airDeceleration * Program.FrameSeconds, body.linearVelocity.x, 3);
         Play(20);
         Touch("WallRight");
         Play(1, "D");
