@@ -54,7 +54,7 @@ public class PlayerMovement : MonoBehaviour
     public Slider dashCooldownSlider;
     private float cooldownTimer = 0f;
     
-    private float tempScanVal;
+    private float scanTimeRemaining;
 
     private float lastWallDirection;
     
@@ -87,10 +87,10 @@ public class PlayerMovement : MonoBehaviour
         {
             // Counts down in unscaled time, because the scan itself sets timeScale to 0.2; with
             // deltaTime a 1.3 s scan would last about 6.5 real seconds.
-            tempScanVal -= Time.unscaledDeltaTime;
-            if (tempScanVal <= 0)
+            scanTimeRemaining -= Time.unscaledDeltaTime;
+            if (scanTimeRemaining <= 0)
             {
-                tempScanVal = 0;
+                scanTimeRemaining = 0;
                 scanButtonEnabled = true;
                 EndScan(); // End scan when temp value hits 0
 
@@ -105,9 +105,9 @@ public class PlayerMovement : MonoBehaviour
 
         }
 
-        // tempScanVal is only exactly 0 when no scan has run yet or the last one has ended, so a
-        // held button cannot restart a scan mid-countdown.
-        if (Input.GetButton("Scan") && !currentlyScanning && tempScanVal == 0 && scanButtonEnabled)
+        // scanTimeRemaining is only exactly 0 when no scan has run yet or the last one has ended,
+        // so a held button cannot restart a scan mid-countdown.
+        if (Input.GetButton("Scan") && !currentlyScanning && scanTimeRemaining == 0 && scanButtonEnabled)
         {
             scanButtonEnabled = false;
             StartScan(); // Start the scan if scanButtonEnabled is true
@@ -146,7 +146,7 @@ public class PlayerMovement : MonoBehaviour
     void StartScan()
     {
         currentlyScanning = true;
-        tempScanVal = scanCooldown;
+        scanTimeRemaining = scanCooldown;
         Time.timeScale = 0.2f; // Slow down time
         // Keeps physics steps in step with the slowed clock: at timeScale 0.2 the fixed step
         // becomes 0.004 s, so 50 physics steps per real second still run.
