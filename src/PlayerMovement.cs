@@ -461,23 +461,17 @@ public class PlayerMovement : MonoBehaviour
             }
             isTouchingWall = true;
 
-            var point = collision.collider.bounds;
-            var x = point.center.x;
+            var wallCenterX = collision.collider.bounds.center.x;
 
             // Compares against the centre of the wall's bounds. Example: player at x 3 and wall
             // centre at 5 gives +1, a wall on the right.
-            wallDirection = transform.position.x > x ? -1 : 1; // Wall direction: -1 for wall on the left, +1 for wall on the right
+            wallDirection = transform.position.x > wallCenterX ? -1 : 1; // Wall direction: -1 for wall on the left, +1 for wall on the right
 
-            GameObject tempWall = null;
-            if (currentWall != null)
-            {
-                tempWall = currentWall;
-            }
-            
+            GameObject previousWall = currentWall;
             currentWall = collision.gameObject;
-            if (tempWall != null)
+            if (previousWall != null)
             {
-                if (currentWall != tempWall)
+                if (currentWall != previousWall)
                 {
                     isOnTheSameWall = false;
                 }
@@ -514,9 +508,7 @@ public class PlayerMovement : MonoBehaviour
         isFacingRight = !isFacingRight;
 
         // Flip the player and each of its children
-        Vector3 scale;
-       
-        scale = transform.localScale;
+        Vector3 scale = transform.localScale;
         scale.x *= -1;
         transform.localScale = scale;
         
