@@ -49,7 +49,7 @@ public class PlayerMovement : MonoBehaviour
     private bool isFacingRight = true;
     private Rigidbody2D rb;
     private int wallDirection;
-    private bool scanButtonEnabled = true; // New variable for scan button control
+    private bool scanButtonEnabled = true; // Scan button control
 
     public Slider dashCooldownSlider;
     private float cooldownTimer = 0f;
@@ -190,7 +190,7 @@ public class PlayerMovement : MonoBehaviour
         }
 
         // Handles horizontal movement
-        float horizontalInput = Input.GetAxisRaw("Horizontal"); // Changed to GetAxisRaw for immediate response
+        float horizontalInput = Input.GetAxisRaw("Horizontal"); // GetAxisRaw for immediate response
 
         // If disabling input, ignore any input applying towards the wall
         if(disableWallInputCounter > 0 && horizontalInput == wallDirection)
