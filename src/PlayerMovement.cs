@@ -92,7 +92,7 @@ public class PlayerMovement : MonoBehaviour
             {
                 scanTimeRemaining = 0;
                 scanButtonEnabled = true;
-                EndScan(); // End scan when temp value hits 0
+                EndScan(); // End scan when scanTimeRemaining hits 0
 
             }
 
